@@ -427,11 +427,11 @@ namespace ShadowMapping
 
                         // モデルへの向きのベクトル
 
-                        Vector3 toModel = model_pos - teki_pos[i];
-                        toModel.Normalize();
+                        Vector3 toModel6 = model_pos - teki_pos[i];
+                        toModel6.Normalize();
                         // Shots aim along the full 3D direction to the player, including height,
                         // whatever the facing.
-                        teki_shoot_muki[i] = toModel;
+                        teki_shoot_muki[i] = toModel6;
 
                         // 空中移動するときだけ時、y軸も移動させるようにう
                         if (teki_movetype[i] >= 20 && teki_movetype[i] < 30)
