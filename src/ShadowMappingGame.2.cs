@@ -383,6 +383,8 @@ namespace ShadowMapping
 
             #endregion
 
+            player.Update();
+
             // Update the base classes state.
             base.Update(gameTime);
         }
