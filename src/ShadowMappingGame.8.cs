@@ -162,6 +162,7 @@ namespace ShadowMapping
             // and every other slot the other way. The wrap keeps each angle within one turn.
             for (int num6 = 0; num6 < sgu_show.Length; num6++)
             {
+                sgu_show[num6] = num6 < sgu;
                 if (!sgu_show[num6])
                 {
                     continue;
