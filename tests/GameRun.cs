@@ -1,0 +1,284 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ShadowMapping.Tests
+{
+    public enum Pad { A, B, X, Y, Back, Guide, Start, LeftStick, RightStick, LeftShoulder, RightShoulder }
+
+    public enum Axis { LeftX, LeftY, RightX, RightY, LeftTrigger, RightTrigger }
+
+    /// <summary>
+    /// The real game, made and run as Program does, on a thread of its own with a virtual game
+    /// controller attached. MonoGame runs one game in a process, so each test runs in its own
+    /// (ChildProcess). The game stops after each update until Step lets it go on, so the test
+    /// reads and sets its fields between frames.
+    /// </summary>
+    sealed class GameRun : IDisposable
+    {
+        const string Sdl = "libSDL2-2.0.so.0";
+        [DllImport(Sdl)] static extern int SDL_JoystickAttachVirtual(int type, int naxes, int nbuttons, int nhats);
+        [DllImport(Sdl)] static extern int SDL_JoystickDetachVirtual(int deviceIndex);
+        [DllImport(Sdl)] static extern IntPtr SDL_JoystickOpen(int deviceIndex);
+        [DllImport(Sdl)] static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
+        [DllImport(Sdl)] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+        [DllImport(Sdl)] static extern void SDL_JoystickUpdate();
+
+        public readonly string SaveFolder;
+        public ShadowMappingGame Game;
+        public volatile bool Exited;
+
+        readonly ManualResetEventSlim ended = new ManualResetEventSlim();
+        readonly SemaphoreSlim updated = new SemaphoreSlim(0);
+        readonly SemaphoreSlim proceed = new SemaphoreSlim(0);
+        Exception failure;
+        bool stopping;
+        int padIndex;
+        IntPtr pad;
+        Action<GraphicsDevice> drawAction;
+
+        public GameRun(string saveData = null)
+        {
+            // The storage stand-in keeps its containers under the user's local data folder.
+            string home = Path.Combine(Path.GetTempPath(), "shadowmapping-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+            SaveFolder = Path.Combine(home, "DARK_STORM_BLAST_360_DAT");
+            if (saveData != null)
+            {
+                Directory.CreateDirectory(SaveFolder);
+                using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(SaveFolder, "savedata"))))
+                {
+                    writer.Write(saveData);
+                }
+            }
+
+            new Thread(Run).Start();
+            Wait();
+        }
+
+        void Run()
+        {
+            try
+            {
+                using (ShadowMappingGame game = new ShadowMappingGame())
+                {
+                    Game = game;
+                    PlugIn();
+                    game.Components.Add(new Driver(game, this));
+                    game.Run();
+                }
+            }
+            catch (Exception e)
+            {
+                failure = e;
+            }
+            Exited = true;
+            ended.Set();
+            updated.Release();
+        }
+
+        sealed class Driver : DrawableGameComponent
+        {
+            readonly GameRun run;
+
+            public Driver(Game game, GameRun run)
+                : base(game)
+            {
+                this.run = run;
+                DrawOrder = int.MaxValue;
+            }
+
+            public override void Update(GameTime gameTime)
+            {
+                if (run.stopping)
+                {
+                    Game.Exit();
+                    return;
+                }
+                run.updated.Release();
+                run.proceed.Wait();
+            }
+
+            public override void Draw(GameTime gameTime)
+            {
+                Action<GraphicsDevice> action = run.drawAction;
+                run.drawAction = null;
+                if (action != null)
+                {
+                    action(GraphicsDevice);
+                }
+            }
+        }
+
+        void Wait()
+        {
+            if (!updated.Wait(TimeSpan.FromSeconds(60)))
+            {
+                throw new TimeoutException("The game did not finish a frame.");
+            }
+            if (failure != null)
+            {
+                throw new Exception("The game failed.", failure);
+            }
+        }
+
+        /// <summary>
+        /// Lets the game run this many updates (each one 1/60 s of game time).
+        /// </summary>
+        public void Step(int frames = 1)
+        {
+            for (int i = 0; i < frames && !Exited; i++)
+            {
+                proceed.Release();
+                Wait();
+            }
+        }
+
+        /// <summary>
+        /// Steps until the condition holds, or fails after the given number of frames.
+        /// </summary>
+        public void StepUntil(Func<bool> condition, int frames, string what)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (condition())
+                {
+                    return;
+                }
+                Step();
+            }
+            Assert.True(condition(), what);
+        }
+
+        /// <summary>
+        /// Runs the action at the end of the next drawn frame, after the scene, the bloom and the
+        /// particles and before the sprites on top.
+        /// </summary>
+        public void AtDraw(Action<GraphicsDevice> action)
+        {
+            drawAction = action;
+            StepUntil(() => drawAction == null, 60, "The game drew no frame.");
+        }
+
+        public Color[] BackBuffer(Rectangle area)
+        {
+            Color[] pixels = new Color[area.Width * area.Height];
+            AtDraw(device => device.GetBackBufferData(area, pixels, 0, pixels.Length));
+            return pixels;
+        }
+
+        public void Button(Pad button, bool down)
+        {
+            SDL_JoystickSetVirtualButton(pad, (int)button, (byte)(down ? 1 : 0));
+            SDL_JoystickUpdate();
+        }
+
+        /// <summary>
+        /// The stick as the game reads it: up and right are positive.
+        /// </summary>
+        public void Stick(Axis axis, float value)
+        {
+            bool vertical = axis == Axis.LeftY || axis == Axis.RightY;
+            SDL_JoystickSetVirtualAxis(pad, (int)axis, (short)((vertical ? -value : value) * 32767));
+            SDL_JoystickUpdate();
+        }
+
+        /// <summary>
+        /// Holds the button down for a few frames, lets it go and steps on until the game has read
+        /// the release.
+        /// </summary>
+        public void Press(Pad button, int frames = 2)
+        {
+            Button(button, true);
+            Step(frames);
+            Button(button, false);
+            Step(2);
+        }
+
+        /// <summary>
+        /// Steps until the menus' wait after a choice is over and they read the pad again.
+        /// </summary>
+        public void Settle()
+        {
+            StepUntil(() => Get<float>("wait") == 0, 60, "The menu did not settle.");
+        }
+
+        public void Unplug()
+        {
+            SDL_JoystickDetachVirtual(padIndex);
+        }
+
+        public void PlugIn()
+        {
+            padIndex = SDL_JoystickAttachVirtual(1, 6, 15, 0);
+            pad = SDL_JoystickOpen(padIndex);
+        }
+
+        /// <summary>
+        /// The title screen, with the maker logo's time cut short.
+        /// </summary>
+        public void ToTitle()
+        {
+            Set("maker_logo_life", 0f);
+            StepUntil(() => Get<bool>("storege_select") && !Get<bool>("GameSaveRequested"), 60, "The title screen did not open.");
+            Settle();
+        }
+
+        /// <summary>
+        /// Stage 1 in play, as NEW GAME starts it, with the ready view over.
+        /// </summary>
+        public void ToPlay()
+        {
+            ToTitle();
+            Press(Pad.A);
+            Settle();
+            Press(Pad.A);
+            StepUntil(() => Get<bool>("main_screen") && Get<float>("ready_screen") == 0, 300, "Play did not start.");
+        }
+
+        static FieldInfo Field(string name)
+        {
+            FieldInfo field = typeof(ShadowMappingGame).GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic);
+            Assert.True(field != null, "No field " + name);
+            return field;
+        }
+
+        public T Get<T>(string name)
+        {
+            return (T)Field(name).GetValue(Game);
+        }
+
+        public void Set(string name, object value)
+        {
+            Field(name).SetValue(Game, value);
+        }
+
+        public object Call(string name, params object[] args)
+        {
+            return typeof(ShadowMappingGame).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Game, args);
+        }
+
+        public static void SetTrialMode(bool trial)
+        {
+            typeof(Microsoft.Xna.Framework.GamerServices.Guide).GetProperty("IsTrialMode").SetValue(null, trial);
+        }
+
+        public void Dispose()
+        {
+            if (!Exited)
+            {
+                stopping = true;
+                proceed.Release();
+                ended.Wait(TimeSpan.FromSeconds(30));
+            }
+            SetTrialMode(true);
+        }
+    }
+}
