@@ -17,7 +17,7 @@ namespace BloomPostprocess
         const int BlurSteps = 3;
 
         // Destination minus source: the scene less the threshold, clamped at black.
-        static readonly BlendState extractBlend = new BlendState
+        readonly BlendState extractBlend = new BlendState
         {
             ColorSourceBlend = Blend.One,
             ColorDestinationBlend = Blend.One,
