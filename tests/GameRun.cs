@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
@@ -32,6 +33,7 @@ namespace ShadowMapping.Tests
         [DllImport(Sdl)] static extern void SDL_JoystickUpdate();
 
         public readonly string SaveFolder;
+        readonly string home;
         public ShadowMappingGame Game;
         public volatile bool Exited;
 
@@ -47,7 +49,7 @@ namespace ShadowMapping.Tests
         public GameRun(string saveData = null)
         {
             // The storage stand-in keeps its containers under the user's local data folder.
-            string home = Path.Combine(Path.GetTempPath(), "shadowmapping-tests-" + Guid.NewGuid().ToString("N"));
+            home = Path.Combine(Path.GetTempPath(), "shadowmapping-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
             SaveFolder = Path.Combine(home, "DARK_STORM_BLAST_360_DAT");
             if (saveData != null)
@@ -158,19 +160,33 @@ namespace ShadowMapping.Tests
         }
 
         /// <summary>
-        /// Runs the action at the end of the next drawn frame, after the scene, the bloom and the
-        /// particles and before the sprites on top.
+        /// Runs the action on the game's thread at the end of the next drawn frame, after the
+        /// scene, the bloom and the particles and before the sprites on top.
         /// </summary>
-        public void AtDraw(Action<GraphicsDevice> action)
+        public void InDraw(Action<GraphicsDevice> action)
         {
             drawAction = action;
             StepUntil(() => drawAction == null, 60, "The game drew no frame.");
         }
 
+        /// <summary>
+        /// Where a point of the world is drawn on the screen, with the game's camera.
+        /// </summary>
+        public Point OnScreen(Vector3 position)
+        {
+            Vector3 screen = Game.GraphicsDevice.Viewport.Project(position, Get<Matrix>("projection"), Get<Matrix>("view"), Matrix.Identity);
+            return new Point((int)screen.X, (int)screen.Y);
+        }
+
+        public Color Pixel(Point point)
+        {
+            return BackBuffer(new Rectangle(point.X, point.Y, 1, 1))[0];
+        }
+
         public Color[] BackBuffer(Rectangle area)
         {
             Color[] pixels = new Color[area.Width * area.Height];
-            AtDraw(device => device.GetBackBufferData(area, pixels, 0, pixels.Length));
+            InDraw(device => device.GetBackBufferData(area, pixels, 0, pixels.Length));
             return pixels;
         }
 
@@ -181,12 +197,14 @@ namespace ShadowMapping.Tests
         }
 
         /// <summary>
-        /// The stick as the game reads it: up and right are positive.
+        /// A stick or trigger as the game reads it: up and right are positive, and a trigger goes
+        /// from 0, let go, to 1, pulled all the way.
         /// </summary>
         public void Stick(Axis axis, float value)
         {
             bool vertical = axis == Axis.LeftY || axis == Axis.RightY;
-            SDL_JoystickSetVirtualAxis(pad, (int)axis, (short)((vertical ? -value : value) * 32767));
+            bool trigger = axis == Axis.LeftTrigger || axis == Axis.RightTrigger;
+            SDL_JoystickSetVirtualAxis(pad, (int)axis, (short)(trigger ? value * 65535 - 32768 : (vertical ? -value : value) * 32767));
             SDL_JoystickUpdate();
         }
 
@@ -199,6 +217,17 @@ namespace ShadowMapping.Tests
             Button(button, true);
             Step(frames);
             Button(button, false);
+            Step(2);
+        }
+
+        /// <summary>
+        /// Tilts the stick all the way for a few frames and lets it go.
+        /// </summary>
+        public void Tilt(Axis axis, float value)
+        {
+            Stick(axis, value);
+            Step(2);
+            Stick(axis, 0);
             Step(2);
         }
 
@@ -243,6 +272,29 @@ namespace ShadowMapping.Tests
             StepUntil(() => Get<bool>("main_screen") && Get<float>("ready_screen") == 0, 300, "Play did not start.");
         }
 
+        /// <summary>
+        /// A stage in play, chosen on the records screen as a player does, with the ready view over.
+        /// </summary>
+        public void ToStage(int stage)
+        {
+            ToTitle();
+            Set("highstage", stage);
+            Press(Pad.A);
+            Settle();
+            Tilt(Axis.LeftY, -1);
+            Settle();
+            Press(Pad.A);
+            Settle();
+            for (int i = 1; i < stage; i++)
+            {
+                Tilt(Axis.LeftY, -1);
+                Settle();
+            }
+            Press(Pad.A);
+            StepUntil(() => Get<bool>("main_screen") && Get<float>("ready_screen") == 0, 300, "Play did not start.");
+            Assert.Equal(stage, Get<int>("stage"));
+        }
+
         static FieldInfo Field(string name)
         {
             FieldInfo field = typeof(ShadowMappingGame).GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic);
@@ -265,6 +317,15 @@ namespace ShadowMapping.Tests
             return typeof(ShadowMappingGame).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Game, args);
         }
 
+        /// <summary>
+        /// The music cue the game's Player keeps.
+        /// </summary>
+        public Cue Music()
+        {
+            object player = Get<object>("player");
+            return (Cue)player.GetType().GetField("bgm", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(player);
+        }
+
         public static void SetTrialMode(bool trial)
         {
             typeof(Microsoft.Xna.Framework.GamerServices.Guide).GetProperty("IsTrialMode").SetValue(null, trial);
@@ -277,6 +338,10 @@ namespace ShadowMapping.Tests
                 stopping = true;
                 proceed.Release();
                 ended.Wait(TimeSpan.FromSeconds(30));
+            }
+            if (Directory.Exists(home))
+            {
+                Directory.Delete(home, true);
             }
             SetTrialMode(true);
         }
