@@ -273,18 +273,27 @@ namespace ShadowMapping.Tests
         }
 
         /// <summary>
+        /// From the title through LOAD on the mode select to the records, where stages are chosen.
+        /// </summary>
+        public void ToRecords()
+        {
+            Press(Pad.A);
+            Settle();
+            Tilt(Axis.LeftY, -1);
+            Settle();
+            Press(Pad.A);
+            Assert.Equal(4, Get<int>("title_screen"));
+            Settle();
+        }
+
+        /// <summary>
         /// A stage in play, chosen on the records screen as a player does, with the ready view over.
         /// </summary>
         public void ToStage(int stage)
         {
             ToTitle();
             Set("highstage", stage);
-            Press(Pad.A);
-            Settle();
-            Tilt(Axis.LeftY, -1);
-            Settle();
-            Press(Pad.A);
-            Settle();
+            ToRecords();
             for (int i = 1; i < stage; i++)
             {
                 Tilt(Axis.LeftY, -1);

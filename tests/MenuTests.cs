@@ -75,13 +75,8 @@ namespace ShadowMapping.Tests
             using (GameRun run = new GameRun("50000|2|31000|0|0|0|0|0|0|0|120|0|0|0|0|0|0|0"))
             {
                 run.ToTitle();
-                run.Press(Pad.A);
-                run.Settle();
-                run.Tilt(Axis.LeftY, -1);
-                run.Settle();
-                run.Press(Pad.A);
-                Assert.Equal(4, run.Get<int>("title_screen"));
-                run.Settle();
+                Assert.Equal(2, run.Get<int>("highstage"));
+                run.ToRecords();
                 run.Tilt(Axis.LeftY, -1);
                 Assert.Equal(1, run.Get<int>("select_titlemenu"));
                 run.Settle();
@@ -108,12 +103,7 @@ namespace ShadowMapping.Tests
             {
                 run.ToTitle();
                 run.Set("highstage", 5);
-                run.Press(Pad.A);
-                run.Settle();
-                run.Tilt(Axis.LeftY, -1);
-                run.Settle();
-                run.Press(Pad.A);
-                run.Settle();
+                run.ToRecords();
 
                 run.Tilt(Axis.LeftY, 1);
                 Assert.Equal(2, run.Get<int>("select_titlemenu"));
