@@ -1,5 +1,3 @@
-using Microsoft.Xna.Framework.Audio;
-
 namespace ShadowMapping
 {
     public partial class ShadowMappingGame

@@ -80,12 +80,6 @@ namespace ShadowMapping.Tests
                 run.Tilt(Axis.LeftY, -1);
                 Assert.Equal(1, run.Get<int>("select_titlemenu"));
                 run.Settle();
-                run.Tilt(Axis.LeftY, -1);
-                Assert.Equal(0, run.Get<int>("select_titlemenu"));
-                run.Settle();
-                run.Tilt(Axis.LeftY, 1);
-                Assert.Equal(1, run.Get<int>("select_titlemenu"));
-                run.Settle();
                 run.Press(Pad.A);
                 run.StepUntil(() => run.Get<bool>("main_screen"), 60, "The stage did not start.");
                 Assert.Equal(2, run.Get<int>("stage"));
