@@ -225,21 +225,11 @@ namespace ShadowMapping.Tests
 
                 run.Step(60);
                 Vector3[] now = run.Get<Vector3[]>("teki_pos");
-                Assert.Contains(Enumerable(0, 22), i => now[i] != start[i]);
+                Assert.Contains(System.Linq.Enumerable.Range(0, 22), i => now[i] != start[i]);
 
                 run.Set("model_pos", start[0] + new Vector3(0, 11, -300));
                 run.StepUntil(() => Array.IndexOf(run.Get<bool[]>("teki_tama_show"), true) >= 0, 300, "No enemy shot.");
             }
-        }
-
-        static int[] Enumerable(int from, int count)
-        {
-            int[] values = new int[count];
-            for (int i = 0; i < count; i++)
-            {
-                values[i] = from + i;
-            }
-            return values;
         }
 
         internal static int Count(bool[] flags)

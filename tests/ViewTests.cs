@@ -152,14 +152,9 @@ namespace ShadowMapping.Tests
                 run.InDraw(device => run.Call("UpdatePicking", new GameTime()));
                 Assert.Null(run.Get<string>("pickedModelName"));
                 Assert.Equal(new Vector3(500, -29, 0), run.Get<Vector3>("syojun_vec3"));
-                Vector3 screen = device(run).Viewport.Project(new Vector3(500, -29, 0), run.Get<Matrix>("projection"), run.Get<Matrix>("view"), Matrix.Identity);
+                Vector3 screen = run.Game.GraphicsDevice.Viewport.Project(new Vector3(500, -29, 0), run.Get<Matrix>("projection"), run.Get<Matrix>("view"), Matrix.Identity);
                 Assert.Equal(new Vector2(screen.X, screen.Y), run.Get<Vector2>("syojun_pos"));
             }
-        }
-
-        static GraphicsDevice device(GameRun run)
-        {
-            return run.Game.GraphicsDevice;
         }
 
         static int LiveParticles(ParticleSystem system)
