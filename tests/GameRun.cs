@@ -51,7 +51,7 @@ namespace ShadowMapping.Tests
             // The storage stand-in keeps its containers under the user's local data folder.
             home = Path.Combine(Path.GetTempPath(), "shadowmapping-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
-            SaveFolder = Path.Combine(home, "DARK_STORM_BLAST_360_DAT");
+            SaveFolder = Path.Combine(home, ContainerName());
             if (saveData != null)
             {
                 Directory.CreateDirectory(SaveFolder);
@@ -63,6 +63,28 @@ namespace ShadowMapping.Tests
 
             new Thread(Run).Start();
             Wait();
+        }
+
+        // The container the game opens: in its IL, ldstr name, ldnull, ldnull, callvirt BeginOpenContainer.
+        static string ContainerName()
+        {
+            Module module = typeof(ShadowMappingGame).Module;
+            foreach (Type type in module.GetTypes())
+            {
+                foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    byte[] il = method.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
+                    for (int i = 0; i + 12 <= il.Length; i++)
+                    {
+                        if (il[i] == 0x72 && il[i + 5] == 0x14 && il[i + 6] == 0x14 && il[i + 7] == 0x6F
+                            && module.ResolveMethod(BitConverter.ToInt32(il, i + 8)).Name == "BeginOpenContainer")
+                        {
+                            return module.ResolveString(BitConverter.ToInt32(il, i + 1));
+                        }
+                    }
+                }
+            }
+            throw new InvalidOperationException("The game opens no save container.");
         }
 
         void Run()
