@@ -136,11 +136,8 @@ namespace ShadowMapping.Tests
             using (GameRun run = new GameRun())
             {
                 run.ToPlay();
-                run.Set("jump_fg", 500f);
-                run.Set("model_pos", new Vector3(0, 300, -160));
-                run.Set("syojun_vec3_base", new Vector3(3, -100, 160));
-                run.InDraw(device => run.Call("UpdatePicking", new GameTime()));
-                Assert.Equal("stage_tripic1", run.Get<string>("pickedModelName"));
+                Matrix view;
+                Assert.Equal("stage_tripic1", Pick(run, 3, out view));
                 Vector3 target = run.Get<Vector3>("syojun_vec3");
                 VertexPositionColor[] triangle = run.Get<VertexPositionColor[]>("pickedTriangle");
                 Assert.Equal(new Vector2(3, 0), new Vector2(target.X, target.Z));
@@ -148,13 +145,31 @@ namespace ShadowMapping.Tests
                 Assert.Equal(0, plane.DotCoordinate(target), 3);
                 Assert.Equal(10, target.Y, 3);
 
-                run.Set("syojun_vec3_base", new Vector3(500, -100, 160));
-                run.InDraw(device => run.Call("UpdatePicking", new GameTime()));
-                Assert.Null(run.Get<string>("pickedModelName"));
+                Assert.Null(Pick(run, 500, out view));
                 Assert.Equal(new Vector3(500, -29, 0), run.Get<Vector3>("syojun_vec3"));
-                Vector3 screen = run.Game.GraphicsDevice.Viewport.Project(new Vector3(500, -29, 0), run.Get<Matrix>("projection"), run.Get<Matrix>("view"), Matrix.Identity);
+                Vector3 screen = run.Game.GraphicsDevice.Viewport.Project(new Vector3(500, -29, 0), run.Get<Matrix>("projection"), view, Matrix.Identity);
                 Assert.Equal(new Vector2(screen.X, screen.Y), run.Get<Vector2>("syojun_pos"));
             }
+        }
+
+        // Aims in a jump at (x, 0) from above and picks, all in one drawn frame, and ends the jump
+        // there: while it lasts, the game's own updates move the aim, the camera and pick again.
+        static string Pick(GameRun run, float x, out Matrix view)
+        {
+            string picked = null;
+            Matrix camera = Matrix.Identity;
+            run.InDraw(device =>
+            {
+                run.Set("jump_fg", 500f);
+                run.Set("model_pos", new Vector3(0, 300, -160));
+                run.Set("syojun_vec3_base", new Vector3(x, -100, 160));
+                run.Call("UpdatePicking", new GameTime());
+                picked = run.Get<string>("pickedModelName");
+                camera = run.Get<Matrix>("view");
+                run.Set("jump_fg", 0f);
+            });
+            view = camera;
+            return picked;
         }
 
         static int LiveParticles(ParticleSystem system)
