@@ -51,7 +51,7 @@ namespace ShadowMapping {
                         SetTekiPara(5, new Vector3(1528, -29, 1275));
                         SetTekiPara(6, new Vector3(-103, -29, 1567));
                         SetTekiPara(6, new Vector3(267, -29, 2002));
-                        SetTekiPara(6, new Vector3(1104, -29, -1294));
+                        SetTekiPara(6, new Vector3(1104, -29, 1294));
                         SetTekiPara(6, new Vector3(1528, -29, 1767));
                         SetTekiPara(6, new Vector3(1814, -29, 1275));
                         SetTekiPara(6, new Vector3(2108, -29, 1602));

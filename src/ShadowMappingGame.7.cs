@@ -641,7 +641,7 @@ namespace ShadowMapping
                             }
                         }
 
-                        if (miss == 0 && gameover == 0 && clear_screen == 0 && kyori < 800)
+                        if (teki_show[i] && miss == 0 && gameover == 0 && clear_screen == 0 && kyori < 800)
                         {
                             if (teki_shoot[i] && teki_shoot_waittime[i] == 0)
                             {

@@ -216,6 +216,7 @@ namespace ShadowMapping.Tests
                 run.ToStage(3);
                 Assert.Equal(22, Count(run.Get<bool[]>("teki_show")));
                 Vector3[] start = (Vector3[])run.Get<Vector3[]>("teki_pos").Clone();
+                Assert.DoesNotContain(start, at => at.Z < 0);
 
                 int spawned = Array.IndexOf(run.Get<bool[]>("teki_show"), false);
                 run.Set("encount_timer", 5990f);
