@@ -10,16 +10,16 @@ namespace ShadowMapping
     {
         /// <summary>
         /// Despite its name, this per-frame step also runs the miss and game-over timers, saving,
-        /// shields, shooting, driving, jumping, stage triggers and the view. num is the elapsed
-        /// time in ms.
+        /// shields, shooting, driving, jumping, stage triggers and the view. deltaTime is the
+        /// elapsed time in ms.
         /// </summary>
         private void UpdateCamera(GameTime gameTime)
         {
             if (paused) return;
-            float num = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+            float deltaTime = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
             if (gameover != 0f)
             {
-                gameover += num;
+                gameover += deltaTime;
                 if (gameover > 5000f)
                 {
                     gameover = 5000f;
@@ -29,7 +29,7 @@ namespace ShadowMapping
             // it reads as nonzero. After 4000 ms one life is spent.
             if (miss != 0f)
             {
-                miss += num;
+                miss += deltaTime;
                 dmgtime = 0f;
                 // Zeroing turn every frame of the miss stops the last steering input from being
                 // applied at the turn matrix step below. Zeroing dmgtime keeps the damage timer
@@ -87,12 +87,12 @@ namespace ShadowMapping
             }
             // The shared angles are in radians and wrap at 2π. hanyo_rot turns once in about 126 s
             // and hanyo_rot_hi once in about 31 s.
-            hanyo_rot += num * 0.00005f;
+            hanyo_rot += deltaTime * 0.00005f;
             if (hanyo_rot > 6.283184f)
             {
                 hanyo_rot -= 6.283184f;
             }
-            hanyo_rot_hi += num * 0.0002f;
+            hanyo_rot_hi += deltaTime * 0.0002f;
             if (hanyo_rot_hi > 6.283184f)
             {
                 hanyo_rot_hi -= 6.283184f;
@@ -102,29 +102,29 @@ namespace ShadowMapping
             // count get no arrow.
             if (!paused && main_screen && yazirushi_open)
             {
-                for (int num2 = 0; num2 < yazirushi_show.Length; num2++)
+                for (int i = 0; i < yazirushi_show.Length; i++)
                 {
-                    yazirushi_show[num2] = false;
+                    yazirushi_show[i] = false;
                 }
-                for (int num3 = 0; num3 < teki_show.Length; num3++)
+                for (int i = 0; i < teki_show.Length; i++)
                 {
-                    if (!teki_show[num3] || teki_no[num3] != clear_target.teki_no1)
+                    if (!teki_show[i] || teki_no[i] != clear_target.teki_no1)
                     {
                         continue;
                     }
-                    int num4 = 0;
-                    for (int num5 = 0; num5 < yazirushi_show.Length; num5++)
+                    int yazirushi_set = 0;
+                    for (int j = 0; j < yazirushi_show.Length; j++)
                     {
-                        if (!yazirushi_show[num5] && num4 == 0)
+                        if (!yazirushi_show[j] && yazirushi_set == 0)
                         {
-                            num4 = 1;
-                            yazirushi_show[num5] = true;
+                            yazirushi_set = 1;
+                            yazirushi_show[j] = true;
                             // The arrow points from the target toward the player in the XZ plane.
                             // Yaw is measured from +Z toward +X.
-                            yazirushi_pos[num5] = model_pos - teki_pos[num3];
-                            yazirushi_pos[num5].Y = 0f;
-                            yazirushi_pos[num5].Normalize();
-                            yazirushi_rot[num5] = (float)Math.Atan2(yazirushi_pos[num5].X, yazirushi_pos[num5].Z);
+                            yazirushi_pos[j] = model_pos - teki_pos[i];
+                            yazirushi_pos[j].Y = 0f;
+                            yazirushi_pos[j].Normalize();
+                            yazirushi_rot[j] = (float)Math.Atan2(yazirushi_pos[j].X, yazirushi_pos[j].Z);
                         }
                     }
                 }
@@ -133,7 +133,7 @@ namespace ShadowMapping
             // miss sequence, so death waits for the hit window to end.
             if (main_screen && gameover == 0f && dmgtime != 0f && miss == 0f)
             {
-                dmgtime += num;
+                dmgtime += deltaTime;
                 if (dmgtime > 1000f)
                 {
                     dmgtime = 0f;
@@ -160,72 +160,72 @@ namespace ShadowMapping
             }
             // Shield angles are in degrees, 0.3 per ms, one turn per 1.2 s. Slot 0 turns one way
             // and every other slot the other way. The wrap keeps each angle within one turn.
-            for (int num6 = 0; num6 < sgu_show.Length; num6++)
+            for (int i = 0; i < sgu_show.Length; i++)
             {
-                sgu_show[num6] = num6 < sgu;
-                if (!sgu_show[num6])
+                sgu_show[i] = i < sgu;
+                if (!sgu_show[i])
                 {
                     continue;
                 }
-                if (num6 == 0)
+                if (i == 0)
                 {
-                    sgu_r[num6] += num * 0.3f;
-                    if (sgu_r[num6] >= 360f)
+                    sgu_r[i] += deltaTime * 0.3f;
+                    if (sgu_r[i] >= 360f)
                     {
-                        sgu_r[num6] -= 360f;
+                        sgu_r[i] -= 360f;
                     }
                 }
                 else
                 {
-                    sgu_r[num6] -= num * 0.3f;
-                    if (sgu_r[num6] <= 0f)
+                    sgu_r[i] -= deltaTime * 0.3f;
+                    if (sgu_r[i] <= 0f)
                     {
-                        sgu_r[num6] += 360f;
+                        sgu_r[i] += 360f;
                     }
                 }
                 // Slot 1 orbits at 70 and all other slots at 100, so two shields never share a
                 // ring.
-                float num7 = 100f;
-                if (num6 == 1)
+                float radius = 100f;
+                if (i == 1)
                 {
-                    num7 = 70f;
+                    radius = 70f;
                 }
                 // Math.PI / ToRadians(180) is 1 up to float rounding, so the offset is just
                 // cos/sin of the angle times the radius. At 90 degrees and radius 70 this is X + 0
                 // and Z + 70.
-                sgu_pos[num6].X = model_pos.X + (float)(Math.Cos(MathHelper.ToRadians(sgu_r[num6])) * Math.PI / (double)MathHelper.ToRadians(180f)) * num7;
-                sgu_pos[num6].Z = model_pos.Z + (float)(Math.Sin(MathHelper.ToRadians(sgu_r[num6])) * Math.PI / (double)MathHelper.ToRadians(180f)) * num7;
-                sgu_pos[num6].Y = model_pos.Y + 10f;
-                for (int num8 = 0; num8 < teki_tama_show.Length; num8++)
+                sgu_pos[i].X = model_pos.X + (float)(Math.Cos(MathHelper.ToRadians(sgu_r[i])) * Math.PI / MathHelper.ToRadians(180f)) * radius;
+                sgu_pos[i].Z = model_pos.Z + (float)(Math.Sin(MathHelper.ToRadians(sgu_r[i])) * Math.PI / MathHelper.ToRadians(180f)) * radius;
+                sgu_pos[i].Y = model_pos.Y + 10f;
+                for (int j = 0; j < teki_tama_show.Length; j++)
                 {
-                    if (!teki_tama_show[num8])
+                    if (!teki_tama_show[j])
                     {
                         continue;
                     }
                     // An enemy bullet within 28 units of a shield is removed whether or not a free
                     // explosion slot is found. Only the first free slot is used.
-                    if (Vector3.Distance(teki_tama_pos[num8], sgu_pos[num6]) < 28f)
+                    if (Vector3.Distance(teki_tama_pos[j], sgu_pos[i]) < 28f)
                     {
-                        bool flag = false;
-                        for (int num9 = 0; num9 < explosion_show.Length; num9++)
+                        bool found = false;
+                        for (int k = 0; k < explosion_show.Length; k++)
                         {
-                            if (!flag && !explosion_show[num9])
+                            if (!found && !explosion_show[k])
                             {
-                                flag = true;
-                                explosion_show[num9] = true;
-                                explosion_pos[num9] = teki_tama_pos[num8];
-                                explosion_life[num9] = 0.01f;
-                                teki_tama_life[num8] = 9999f;
+                                found = true;
+                                explosion_show[k] = true;
+                                explosion_pos[k] = teki_tama_pos[j];
+                                explosion_life[k] = 0.01f;
+                                teki_tama_life[j] = 9999f;
                             }
                         }
                         se_teki_shoot.Play(option_vol * 0.1f, 0f, 0f);
-                        teki_tama_life[num8] = 0f;
-                        teki_tama_show[num8] = false;
-                        teki_tama_pos[num8] = Vector3.Zero;
-                        teki_tama_dis_check[num8] = false;
+                        teki_tama_life[j] = 0f;
+                        teki_tama_show[j] = false;
+                        teki_tama_pos[j] = Vector3.Zero;
+                        teki_tama_dis_check[j] = false;
                         // The far 99999 distance and the cleared check flag are the reset state
                         // for a pooled bullet slot, matching how player bullets are spawned below.
-                        teki_tama_dis[num8] = new Vector3(99999f, 99999f, 99999f);
+                        teki_tama_dis[j] = new Vector3(99999f, 99999f, 99999f);
                     }
                 }
             }
@@ -233,7 +233,7 @@ namespace ShadowMapping
             // past 300 ms, capping ground fire at one volley per 300 ms.
             if (shoot_waittime != 0f)
             {
-                shoot_waittime += num;
+                shoot_waittime += deltaTime;
                 if (shoot_waittime > 300f)
                 {
                     shoot_waittime = 0f;
@@ -241,7 +241,7 @@ namespace ShadowMapping
             }
             if (shoot_waittime_b != 0f)
             {
-                shoot_waittime_b += num;
+                shoot_waittime_b += deltaTime;
                 if (shoot_waittime_b > 150f)
                 {
                     shoot_waittime_b = 0f;
@@ -260,38 +260,38 @@ namespace ShadowMapping
                 if (jump_fg == 0f && (gpState.Triggers.Right > 0.4 || gpState.Triggers.Left > 0.4) && shoot_waittime == 0f)
                 {
                     se_shoot.Play(option_vol * 0.1f, 0f, 0f);
-                    int num10 = 0;
+                    int tama_count = 0;
                     // shot_powerup 0 fires one bullet, 10-19 three and 20-29 five. The units digit
                     // picks the pattern: 0 side-by-side parallel, 1 a fan, 2 sideways pairs. Any
                     // other value spawns no bullet. Only free slots are filled, so a volley is cut
                     // short when the pool runs out.
-                    for (int num11 = 0; num11 < tama_show.Length; num11++)
+                    for (int i = 0; i < tama_show.Length; i++)
                     {
                         if (shot_powerup == 0)
                         {
-                            if (!tama_show[num11] && num10 == 0)
+                            if (!tama_show[i] && tama_count == 0)
                             {
-                                num10 = 1;
-                                tama_show[num11] = true;
-                                tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
-                                tama_muki[num11] = flatFront;
-                                tama_muki[num11].Normalize();
-                                tama_life[num11] = 0f;
-                                tama_lifemax[num11] = 800f;
-                                tama_rot[num11] = (float)Math.Atan2(flatFront.X, flatFront.Z);
-                                tama_dis[num11] = new Vector3(99999f, 99999f, 99999f);
-                                tama_dis_check[num11] = false;
-                                tama_ground_type[num11] = false;
+                                tama_count = 1;
+                                tama_show[i] = true;
+                                tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
+                                tama_muki[i] = flatFront;
+                                tama_muki[i].Normalize();
+                                tama_life[i] = 0f;
+                                tama_lifemax[i] = 800f;
+                                tama_rot[i] = (float)Math.Atan2(flatFront.X, flatFront.Z);
+                                tama_dis[i] = new Vector3(99999f, 99999f, 99999f);
+                                tama_dis_check[i] = false;
+                                tama_ground_type[i] = false;
                                 shoot_waittime = 0.01f;
-                                int num12 = 0;
-                                for (int num13 = 0; num13 < flashlight_show.Length; num13++)
+                                int flashshooter = 0;
+                                for (int j = 0; j < flashlight_show.Length; j++)
                                 {
-                                    if (num12 == 0 && !flashlight_show[num13])
+                                    if (flashshooter == 0 && !flashlight_show[j])
                                     {
-                                        num12 = 1;
-                                        flashlight_show[num13] = true;
-                                        flashlight_life[num13] = 0.001f;
-                                        flashlight_pos[num13] = 99;
+                                        flashshooter = 1;
+                                        flashlight_show[j] = true;
+                                        flashlight_life[j] = 0.001f;
+                                        flashlight_pos[j] = 99;
                                     }
                                 }
                             }
@@ -299,110 +299,110 @@ namespace ShadowMapping
                         }
                         if (shot_powerup >= 10 && shot_powerup < 20)
                         {
-                            if (!tama_show[num11] && num10 < 3)
+                            if (!tama_show[i] && tama_count < 3)
                             {
-                                num10++;
-                                tama_show[num11] = true;
-                                if (num10 == 1)
+                                tama_count++;
+                                tama_show[i] = true;
+                                if (tama_count == 1)
                                 {
-                                    tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
-                                    tama_muki[num11] = flatFront;
+                                    tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
+                                    tama_muki[i] = flatFront;
                                 }
-                                if (num10 == 2)
+                                if (tama_count == 2)
                                 {
                                     if (shot_powerup == 10)
                                     {
-                                        tama_pos[num11] = model_pos + cameraRight * 16f + new Vector3(0f, 10f, 0f) + flatFront * 10f;
-                                        tama_muki[num11] = flatFront;
+                                        tama_pos[i] = model_pos + cameraRight * 16f + new Vector3(0f, 10f, 0f) + flatFront * 10f;
+                                        tama_muki[i] = flatFront;
                                     }
                                     else if (shot_powerup == 11)
                                     {
-                                        tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
+                                        tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
                                         // With unit flatFront and cameraRight, adding 0.4 ×
                                         // cameraRight angles the shot about 22 degrees off
                                         // forward. The 0.8 used in the five-shot fan gives about
                                         // 39 degrees.
-                                        tama_muki[num11] = flatFront + cameraRight * 0.4f;
+                                        tama_muki[i] = flatFront + cameraRight * 0.4f;
                                     }
                                     else if (shot_powerup == 12)
                                     {
-                                        tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f + cameraRight * 22f;
-                                        tama_muki[num11] = cameraRight;
+                                        tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f + cameraRight * 22f;
+                                        tama_muki[i] = cameraRight;
                                     }
                                 }
-                                if (num10 == 3)
+                                if (tama_count == 3)
                                 {
                                     if (shot_powerup == 10)
                                     {
-                                        tama_pos[num11] = model_pos + cameraRight * -16f + new Vector3(0f, 10f, 0f) + flatFront * 10f;
-                                        tama_muki[num11] = flatFront;
+                                        tama_pos[i] = model_pos + cameraRight * -16f + new Vector3(0f, 10f, 0f) + flatFront * 10f;
+                                        tama_muki[i] = flatFront;
                                     }
                                     else if (shot_powerup == 11)
                                     {
-                                        tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
-                                        tama_muki[num11] = flatFront + cameraRight * -0.4f;
+                                        tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
+                                        tama_muki[i] = flatFront + cameraRight * -0.4f;
                                     }
                                     else if (shot_powerup == 12)
                                     {
-                                        tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f + cameraRight * -22f;
-                                        tama_muki[num11] = -cameraRight;
+                                        tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f + cameraRight * -22f;
+                                        tama_muki[i] = -cameraRight;
                                     }
                                 }
-                                tama_muki[num11].Normalize();
-                                tama_life[num11] = 0f;
-                                tama_lifemax[num11] = 800f;
-                                if (num10 == 1)
+                                tama_muki[i].Normalize();
+                                tama_life[i] = 0f;
+                                tama_lifemax[i] = 800f;
+                                if (tama_count == 1)
                                 {
                                     // Atan2 ignores vector length, so the yaw of the unnormalized
                                     // sum matches the normalized direction.
-                                    tama_rot[num11] = (float)Math.Atan2(flatFront.X, flatFront.Z);
+                                    tama_rot[i] = (float)Math.Atan2(flatFront.X, flatFront.Z);
                                 }
-                                if (num10 == 2)
+                                if (tama_count == 2)
                                 {
                                     if (shot_powerup == 10)
                                     {
-                                        tama_rot[num11] = (float)Math.Atan2(flatFront.X, flatFront.Z);
+                                        tama_rot[i] = (float)Math.Atan2(flatFront.X, flatFront.Z);
                                     }
                                     else if (shot_powerup == 11)
                                     {
-                                        tama_rot[num11] = (float)Math.Atan2(flatFront.X + cameraRight.X * 0.4f, flatFront.Z + cameraRight.Z * 0.4f);
+                                        tama_rot[i] = (float)Math.Atan2(flatFront.X + cameraRight.X * 0.4f, flatFront.Z + cameraRight.Z * 0.4f);
                                     }
                                     else if (shot_powerup == 12)
                                     {
-                                        tama_rot[num11] = (float)Math.Atan2(cameraRight.X, cameraRight.Z);
+                                        tama_rot[i] = (float)Math.Atan2(cameraRight.X, cameraRight.Z);
                                     }
                                 }
-                                if (num10 == 3)
+                                if (tama_count == 3)
                                 {
                                     if (shot_powerup == 10)
                                     {
-                                        tama_rot[num11] = (float)Math.Atan2(flatFront.X, flatFront.Z);
+                                        tama_rot[i] = (float)Math.Atan2(flatFront.X, flatFront.Z);
                                     }
                                     if (shot_powerup == 11)
                                     {
-                                        tama_rot[num11] = (float)Math.Atan2(flatFront.X + cameraRight.X * -0.4f, flatFront.Z + cameraRight.Z * -0.4f);
+                                        tama_rot[i] = (float)Math.Atan2(flatFront.X + cameraRight.X * -0.4f, flatFront.Z + cameraRight.Z * -0.4f);
                                     }
                                     else if (shot_powerup == 12)
                                     {
-                                        tama_rot[num11] = (float)Math.Atan2(0f - cameraRight.X, 0f - cameraRight.Z);
+                                        tama_rot[i] = (float)Math.Atan2(-cameraRight.X, -cameraRight.Z);
                                     }
                                 }
-                                tama_dis[num11] = new Vector3(99999f, 99999f, 99999f);
-                                tama_dis_check[num11] = false;
-                                tama_ground_type[num11] = false;
+                                tama_dis[i] = new Vector3(99999f, 99999f, 99999f);
+                                tama_dis_check[i] = false;
+                                tama_ground_type[i] = false;
                                 shoot_waittime = 0.01f;
                                 // Only the first bullet of a volley gets a muzzle flash.
-                                if (num10 == 1)
+                                if (tama_count == 1)
                                 {
-                                    int num14 = 0;
-                                    for (int num15 = 0; num15 < flashlight_show.Length; num15++)
+                                    int flashshooter = 0;
+                                    for (int j = 0; j < flashlight_show.Length; j++)
                                     {
-                                        if (num14 == 0 && !flashlight_show[num15])
+                                        if (flashshooter == 0 && !flashlight_show[j])
                                         {
-                                            num14 = 1;
-                                            flashlight_show[num15] = true;
-                                            flashlight_life[num15] = 0.001f;
-                                            flashlight_pos[num15] = 99;
+                                            flashshooter = 1;
+                                            flashlight_show[j] = true;
+                                            flashlight_life[j] = 0.001f;
+                                            flashlight_pos[j] = 99;
                                         }
                                     }
                                 }
@@ -411,175 +411,175 @@ namespace ShadowMapping
                         }
                         // Past this guard only shot_powerup 20-29 gets here, and only while fewer
                         // than five bullets have been placed.
-                        if (shot_powerup < 20 || shot_powerup >= 30 || tama_show[num11] || num10 >= 5)
+                        if (shot_powerup < 20 || shot_powerup >= 30 || tama_show[i] || tama_count >= 5)
                         {
                             continue;
                         }
-                        num10++;
-                        tama_show[num11] = true;
-                        if (num10 == 1)
+                        tama_count++;
+                        tama_show[i] = true;
+                        if (tama_count == 1)
                         {
-                            tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
-                            tama_muki[num11] = flatFront;
+                            tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
+                            tama_muki[i] = flatFront;
                         }
-                        if (num10 == 2)
+                        if (tama_count == 2)
                         {
                             if (shot_powerup == 20)
                             {
-                                tama_pos[num11] = model_pos + cameraRight * 16f + new Vector3(0f, 10f, 0f) + flatFront * 20f;
-                                tama_muki[num11] = flatFront;
+                                tama_pos[i] = model_pos + cameraRight * 16f + new Vector3(0f, 10f, 0f) + flatFront * 20f;
+                                tama_muki[i] = flatFront;
                             }
                             else if (shot_powerup == 21)
                             {
-                                tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
-                                tama_muki[num11] = flatFront + cameraRight * 0.4f;
+                                tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
+                                tama_muki[i] = flatFront + cameraRight * 0.4f;
                             }
                             else if (shot_powerup == 22)
                             {
-                                tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 25f + cameraRight * 22f;
-                                tama_muki[num11] = cameraRight;
+                                tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 25f + cameraRight * 22f;
+                                tama_muki[i] = cameraRight;
                             }
                         }
-                        if (num10 == 3)
+                        if (tama_count == 3)
                         {
                             if (shot_powerup == 20)
                             {
-                                tama_pos[num11] = model_pos + cameraRight * -16f + new Vector3(0f, 10f, 0f) + flatFront * 20f;
-                                tama_muki[num11] = flatFront;
+                                tama_pos[i] = model_pos + cameraRight * -16f + new Vector3(0f, 10f, 0f) + flatFront * 20f;
+                                tama_muki[i] = flatFront;
                             }
                             else if (shot_powerup == 21)
                             {
-                                tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
-                                tama_muki[num11] = flatFront + cameraRight * -0.4f;
+                                tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
+                                tama_muki[i] = flatFront + cameraRight * -0.4f;
                             }
                             else if (shot_powerup == 22)
                             {
-                                tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 25f + cameraRight * -22f;
-                                tama_muki[num11] = -cameraRight;
+                                tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 25f + cameraRight * -22f;
+                                tama_muki[i] = -cameraRight;
                             }
                         }
-                        if (num10 == 4)
+                        if (tama_count == 4)
                         {
                             if (shot_powerup == 20)
                             {
-                                tama_pos[num11] = model_pos + cameraRight * 32f + new Vector3(0f, 10f, 0f) + flatFront * 10f;
-                                tama_muki[num11] = flatFront;
+                                tama_pos[i] = model_pos + cameraRight * 32f + new Vector3(0f, 10f, 0f) + flatFront * 10f;
+                                tama_muki[i] = flatFront;
                             }
                             else if (shot_powerup == 21)
                             {
-                                tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
-                                tama_muki[num11] = flatFront + cameraRight * 0.8f;
+                                tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
+                                tama_muki[i] = flatFront + cameraRight * 0.8f;
                             }
                             else if (shot_powerup == 22)
                             {
                                 // The 4th and 5th sideways shots start 25 behind the model,
                                 // pairing with the 2nd and 3rd placed 25 ahead.
-                                tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * -25f + cameraRight * 22f;
-                                tama_muki[num11] = cameraRight;
+                                tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * -25f + cameraRight * 22f;
+                                tama_muki[i] = cameraRight;
                             }
                         }
-                        if (num10 == 5)
+                        if (tama_count == 5)
                         {
                             if (shot_powerup == 20)
                             {
-                                tama_pos[num11] = model_pos + cameraRight * -32f + new Vector3(0f, 10f, 0f) + flatFront * 10f;
-                                tama_muki[num11] = flatFront;
+                                tama_pos[i] = model_pos + cameraRight * -32f + new Vector3(0f, 10f, 0f) + flatFront * 10f;
+                                tama_muki[i] = flatFront;
                             }
                             else if (shot_powerup == 21)
                             {
-                                tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
-                                tama_muki[num11] = flatFront + cameraRight * -0.8f;
+                                tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * 20f;
+                                tama_muki[i] = flatFront + cameraRight * -0.8f;
                             }
                             else if (shot_powerup == 22)
                             {
-                                tama_pos[num11] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * -25f + cameraRight * -22f;
-                                tama_muki[num11] = -cameraRight;
+                                tama_pos[i] = model_pos + new Vector3(0f, 10f, 0f) + flatFront * -25f + cameraRight * -22f;
+                                tama_muki[i] = -cameraRight;
                             }
                         }
-                        tama_muki[num11].Normalize();
-                        tama_life[num11] = 0f;
-                        tama_lifemax[num11] = 800f;
-                        if (num10 == 1)
+                        tama_muki[i].Normalize();
+                        tama_life[i] = 0f;
+                        tama_lifemax[i] = 800f;
+                        if (tama_count == 1)
                         {
-                            tama_rot[num11] = (float)Math.Atan2(flatFront.X, flatFront.Z);
+                            tama_rot[i] = (float)Math.Atan2(flatFront.X, flatFront.Z);
                         }
-                        if (num10 == 2)
+                        if (tama_count == 2)
                         {
                             if (shot_powerup == 20)
                             {
-                                tama_rot[num11] = (float)Math.Atan2(flatFront.X, flatFront.Z);
+                                tama_rot[i] = (float)Math.Atan2(flatFront.X, flatFront.Z);
                             }
                             else if (shot_powerup == 21)
                             {
-                                tama_rot[num11] = (float)Math.Atan2(flatFront.X + cameraRight.X * 0.4f, flatFront.Z + cameraRight.Z * 0.4f);
+                                tama_rot[i] = (float)Math.Atan2(flatFront.X + cameraRight.X * 0.4f, flatFront.Z + cameraRight.Z * 0.4f);
                             }
                             else if (shot_powerup == 22)
                             {
-                                tama_rot[num11] = (float)Math.Atan2(cameraRight.X, cameraRight.Z);
+                                tama_rot[i] = (float)Math.Atan2(cameraRight.X, cameraRight.Z);
                             }
                         }
-                        if (num10 == 3)
+                        if (tama_count == 3)
                         {
                             if (shot_powerup == 20)
                             {
-                                tama_rot[num11] = (float)Math.Atan2(flatFront.X, flatFront.Z);
+                                tama_rot[i] = (float)Math.Atan2(flatFront.X, flatFront.Z);
                             }
                             if (shot_powerup == 21)
                             {
-                                tama_rot[num11] = (float)Math.Atan2(flatFront.X + cameraRight.X * -0.4f, flatFront.Z + cameraRight.Z * -0.4f);
+                                tama_rot[i] = (float)Math.Atan2(flatFront.X + cameraRight.X * -0.4f, flatFront.Z + cameraRight.Z * -0.4f);
                             }
                             else if (shot_powerup == 22)
                             {
-                                tama_rot[num11] = (float)Math.Atan2(0f - cameraRight.X, 0f - cameraRight.Z);
+                                tama_rot[i] = (float)Math.Atan2(-cameraRight.X, -cameraRight.Z);
                             }
                         }
-                        if (num10 == 4)
+                        if (tama_count == 4)
                         {
                             if (shot_powerup == 20)
                             {
-                                tama_rot[num11] = (float)Math.Atan2(flatFront.X, flatFront.Z);
+                                tama_rot[i] = (float)Math.Atan2(flatFront.X, flatFront.Z);
                             }
                             if (shot_powerup == 21)
                             {
-                                tama_rot[num11] = (float)Math.Atan2(flatFront.X + cameraRight.X * 0.8f, flatFront.Z + cameraRight.Z * 0.8f);
+                                tama_rot[i] = (float)Math.Atan2(flatFront.X + cameraRight.X * 0.8f, flatFront.Z + cameraRight.Z * 0.8f);
                             }
                             else if (shot_powerup == 22)
                             {
-                                tama_rot[num11] = (float)Math.Atan2(cameraRight.X, cameraRight.Z);
+                                tama_rot[i] = (float)Math.Atan2(cameraRight.X, cameraRight.Z);
                             }
                         }
-                        if (num10 == 5)
+                        if (tama_count == 5)
                         {
                             if (shot_powerup == 20)
                             {
-                                tama_rot[num11] = (float)Math.Atan2(flatFront.X, flatFront.Z);
+                                tama_rot[i] = (float)Math.Atan2(flatFront.X, flatFront.Z);
                             }
                             if (shot_powerup == 21)
                             {
-                                tama_rot[num11] = (float)Math.Atan2(flatFront.X + cameraRight.X * -0.8f, flatFront.Z + cameraRight.Z * -0.8f);
+                                tama_rot[i] = (float)Math.Atan2(flatFront.X + cameraRight.X * -0.8f, flatFront.Z + cameraRight.Z * -0.8f);
                             }
                             else if (shot_powerup == 22)
                             {
-                                tama_rot[num11] = (float)Math.Atan2(0f - cameraRight.X, 0f - cameraRight.Z);
+                                tama_rot[i] = (float)Math.Atan2(-cameraRight.X, -cameraRight.Z);
                             }
                         }
-                        tama_dis[num11] = new Vector3(99999f, 99999f, 99999f);
-                        tama_dis_check[num11] = false;
-                        tama_ground_type[num11] = false;
+                        tama_dis[i] = new Vector3(99999f, 99999f, 99999f);
+                        tama_dis_check[i] = false;
+                        tama_ground_type[i] = false;
                         shoot_waittime = 0.01f;
-                        if (num10 != 1)
+                        if (tama_count != 1)
                         {
                             continue;
                         }
-                        int num16 = 0;
-                        for (int num17 = 0; num17 < flashlight_show.Length; num17++)
+                        int flashshooter_5 = 0;
+                        for (int j = 0; j < flashlight_show.Length; j++)
                         {
-                            if (num16 == 0 && !flashlight_show[num17])
+                            if (flashshooter_5 == 0 && !flashlight_show[j])
                             {
-                                num16 = 1;
-                                flashlight_show[num17] = true;
-                                flashlight_life[num17] = 0.001f;
-                                flashlight_pos[num17] = 99;
+                                flashshooter_5 = 1;
+                                flashlight_show[j] = true;
+                                flashlight_life[j] = 0.001f;
+                                flashlight_pos[j] = 99;
                             }
                         }
                     }
@@ -590,34 +590,34 @@ namespace ShadowMapping
                 if (jump_fg > 100f && (gpState.Triggers.Right > 0.4 || gpState.Triggers.Left > 0.4) && shoot_waittime_b == 0f)
                 {
                     se_shoot_b.Play(option_vol * 0.1f, 0f, 0f);
-                    int num18 = 0;
-                    for (int num19 = 0; num19 < tama_show.Length; num19++)
+                    int tama_set = 0;
+                    for (int i = 0; i < tama_show.Length; i++)
                     {
-                        if (!tama_show[num19] && num18 == 0)
+                        if (!tama_show[i] && tama_set == 0)
                         {
-                            num18 = 1;
-                            tama_show[num19] = true;
-                            tama_pos[num19] = model_pos + flatFront * 20f;
-                            tama_muki[num19] = syojun_vec3 - tama_pos[num19];
-                            tama_muki[num19].Normalize();
-                            tama_life[num19] = 0f;
-                            tama_lifemax[num19] = 1200f;
-                            tama_rot[num19] = (float)Math.Atan2(flatFront.X, flatFront.Z);
-                            tama_dis[num19] = new Vector3(99999f, 99999f, 99999f);
-                            tama_dis_check[num19] = false;
-                            tama_ground_type[num19] = true;
+                            tama_set = 1;
+                            tama_show[i] = true;
+                            tama_pos[i] = model_pos + flatFront * 20f;
+                            tama_muki[i] = syojun_vec3 - tama_pos[i];
+                            tama_muki[i].Normalize();
+                            tama_life[i] = 0f;
+                            tama_lifemax[i] = 1200f;
+                            tama_rot[i] = (float)Math.Atan2(flatFront.X, flatFront.Z);
+                            tama_dis[i] = new Vector3(99999f, 99999f, 99999f);
+                            tama_dis_check[i] = false;
+                            tama_ground_type[i] = true;
                             // Starting at -250 makes the count-up below run from -250 to past 150,
                             // about 400 ms between air shots, against 300 ms for ground shots.
                             shoot_waittime_b = -250f;
-                            int num20 = 0;
-                            for (int num21 = 0; num21 < flashlight_show.Length; num21++)
+                            int flashshooter = 0;
+                            for (int j = 0; j < flashlight_show.Length; j++)
                             {
-                                if (num20 == 0 && !flashlight_show[num21])
+                                if (flashshooter == 0 && !flashlight_show[j])
                                 {
-                                    num20 = 1;
-                                    flashlight_show[num21] = true;
-                                    flashlight_life[num21] = 0.001f;
-                                    flashlight_pos[num21] = 99;
+                                    flashshooter = 1;
+                                    flashlight_show[j] = true;
+                                    flashlight_life[j] = 0.001f;
+                                    flashlight_pos[j] = 99;
                                 }
                             }
                         }
@@ -633,8 +633,8 @@ namespace ShadowMapping
             // A positive turn rotates cameraForward toward cameraRight: +Z turned by θ becomes
             // (sin θ, 0, cos θ).
             turnMatrix = Matrix.CreateFromAxisAngle(Vector3.Up, turn);
-            Vector3 vector = Vector3.TransformNormal(cameraForward, turnMatrix);
-            cameraForward = Vector3.Normalize(vector);
+            Vector3 turnedForward = Vector3.TransformNormal(cameraForward, turnMatrix);
+            cameraForward = Vector3.Normalize(turnedForward);
             if (main_screen && miss == 0f && gameover == 0f)
             {
                 model_Y_rot = (float)Math.Atan2(cameraForward.X, cameraForward.Z);
@@ -646,7 +646,7 @@ namespace ShadowMapping
                 // only opens after 350 ms of the jump.
                 if (jump_fg != 0f)
                 {
-                    syojun_vec3_base += vector * gpState.ThumbSticks.Right.Y * 12f;
+                    syojun_vec3_base += turnedForward * gpState.ThumbSticks.Right.Y * 12f;
                     if (jump_fg > 350f)
                     {
                         syojun_vec3_base += -cameraRight * gpState.ThumbSticks.Right.X * 12f;
@@ -654,20 +654,17 @@ namespace ShadowMapping
                     // syojun_pos is the reticle's screen position. Past Y 720, or outside X
                     // 128..1152, the world point is shifted by the overshoot in pixels. For
                     // example, X = 1200 adds 48 × cameraRight.
-                    if (syojun_pos.Y > 720f)
+                    if (syojun_pos.Y > windowHeight)
                     {
-                        float scalar = syojun_pos.Y - 720f;
-                        syojun_vec3_base += vector * scalar;
+                        syojun_vec3_base += turnedForward * (syojun_pos.Y - windowHeight);
                     }
                     if (syojun_pos.X < 128f)
                     {
-                        float scalar2 = (128f - syojun_pos.X) * 1f;
-                        syojun_vec3_base -= cameraRight * scalar2;
+                        syojun_vec3_base -= cameraRight * (128f - syojun_pos.X);
                     }
                     if (syojun_pos.X > 1152f)
                     {
-                        float scalar3 = syojun_pos.X - 1152f;
-                        syojun_vec3_base += cameraRight * scalar3;
+                        syojun_vec3_base += cameraRight * (syojun_pos.X - 1152f);
                     }
                 }
                 // This is an else-if chain, so the first matching stick pattern wins, and none
@@ -676,67 +673,67 @@ namespace ShadowMapping
                 // per ms and turns 0.00125 rad per ms, a full circle in about 5 s.
                 if (gpState.ThumbSticks.Right.Y > 0.4f && gpState.ThumbSticks.Left.Y > 0.4f && jump_fg == 0f)
                 {
-                    model_pos += cameraForward * num * 0.25f;
+                    model_pos += cameraForward * deltaTime * 0.25f;
                     turn = 0f;
                     katamukiLR = 0;
                     katamukiUD = 1;
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 16f + flatFront * -60f, new Vector3(0f, 0f, 0f));
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 16f + flatFront * -70f, new Vector3(0f, 0f, 0f));
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -16f + flatFront * -60f, new Vector3(0f, 0f, 0f));
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -16f + flatFront * -70f, new Vector3(0f, 0f, 0f));
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 16f + flatFront * -60f, Vector3.Zero);
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 16f + flatFront * -70f, Vector3.Zero);
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -16f + flatFront * -60f, Vector3.Zero);
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -16f + flatFront * -70f, Vector3.Zero);
                 }
                 else if (gpState.ThumbSticks.Right.Y > 0.4f && gpState.ThumbSticks.Left.Y < 0.2f && gpState.ThumbSticks.Left.Y > -0.2f && jump_fg == 0f)
                 {
-                    model_pos += cameraForward * num * 0.2f;
-                    turn = num * 0.00125f;
+                    model_pos += cameraForward * deltaTime * 0.2f;
+                    turn = deltaTime * 0.00125f;
                     katamukiLR = 0;
                     katamukiUD = 1;
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -26f + flatFront * -60f, new Vector3(0f, 0f, 0f));
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -26f + flatFront * -70f, new Vector3(0f, 0f, 0f));
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -26f + flatFront * -60f, Vector3.Zero);
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -26f + flatFront * -70f, Vector3.Zero);
                 }
                 else if (gpState.ThumbSticks.Left.Y > 0.4f && gpState.ThumbSticks.Right.Y < 0.2f && gpState.ThumbSticks.Right.Y > -0.2f && jump_fg == 0f)
                 {
-                    model_pos += cameraForward * num * 0.2f;
-                    turn = 0f - num * 0.00125f;
+                    model_pos += cameraForward * deltaTime * 0.2f;
+                    turn = -deltaTime * 0.00125f;
                     katamukiLR = 0;
                     katamukiUD = 1;
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 26f + flatFront * -60f, new Vector3(0f, 0f, 0f));
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 26f + flatFront * -70f, new Vector3(0f, 0f, 0f));
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 26f + flatFront * -60f, Vector3.Zero);
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 26f + flatFront * -70f, Vector3.Zero);
                 }
                 else if (gpState.ThumbSticks.Right.Y < -0.4f && gpState.ThumbSticks.Left.Y < -0.4f && jump_fg == 0f)
                 {
-                    model_pos += -cameraForward * num * 0.25f;
+                    model_pos += -cameraForward * deltaTime * 0.25f;
                     turn = 0f;
                     katamukiLR = 0;
                     katamukiUD = 2;
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 16f + flatFront * -40f, new Vector3(0f, 0f, 0f));
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 16f + flatFront * -50f, new Vector3(0f, 0f, 0f));
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -16f + flatFront * -40f, new Vector3(0f, 0f, 0f));
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -16f + flatFront * -50f, new Vector3(0f, 0f, 0f));
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 16f + flatFront * -40f, Vector3.Zero);
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 16f + flatFront * -50f, Vector3.Zero);
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -16f + flatFront * -40f, Vector3.Zero);
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -16f + flatFront * -50f, Vector3.Zero);
                 }
                 else if (gpState.ThumbSticks.Right.Y < -0.4f && gpState.ThumbSticks.Left.Y < 0.2f && gpState.ThumbSticks.Left.Y > -0.2f && jump_fg == 0f)
                 {
-                    model_pos += -cameraForward * num * 0.2f;
-                    turn = 0f - num * 0.00125f;
+                    model_pos += -cameraForward * deltaTime * 0.2f;
+                    turn = -deltaTime * 0.00125f;
                     katamukiLR = 0;
                     katamukiUD = 2;
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -26f + flatFront * -40f, new Vector3(0f, 0f, 0f));
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -26f + flatFront * -50f, new Vector3(0f, 0f, 0f));
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -26f + flatFront * -40f, Vector3.Zero);
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -26f + flatFront * -50f, Vector3.Zero);
                 }
                 else if (gpState.ThumbSticks.Left.Y < -0.4f && gpState.ThumbSticks.Right.Y < 0.2f && gpState.ThumbSticks.Right.Y > -0.2f && jump_fg == 0f)
                 {
-                    model_pos += -cameraForward * num * 0.2f;
-                    turn = num * 0.00125f;
+                    model_pos += -cameraForward * deltaTime * 0.2f;
+                    turn = deltaTime * 0.00125f;
                     katamukiLR = 0;
                     katamukiUD = 2;
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 26f + flatFront * -40f, new Vector3(0f, 0f, 0f));
-                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 26f + flatFront * -50f, new Vector3(0f, 0f, 0f));
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 26f + flatFront * -40f, Vector3.Zero);
+                    flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 26f + flatFront * -50f, Vector3.Zero);
                 }
                 else if (gpState.ThumbSticks.Left.X < -0.4f && gpState.ThumbSticks.Right.X < -0.4f && jump_fg == 0f)
                 {
                     katamukiLR = 1;
                     katamukiUD = 0;
-                    model_pos += cameraRight * num * 0.25f;
+                    model_pos += cameraRight * deltaTime * 0.25f;
                     turn = 0f;
                     flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -26f + flatFront * -60f, cameraRight * -10f);
                     flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -26f + flatFront * -70f, cameraRight * -20f);
@@ -747,7 +744,7 @@ namespace ShadowMapping
                 {
                     katamukiLR = 2;
                     katamukiUD = 0;
-                    model_pos += -cameraRight * num * 0.25f;
+                    model_pos += -cameraRight * deltaTime * 0.25f;
                     turn = 0f;
                     flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 26f + flatFront * -60f, cameraRight * 10f);
                     flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 26f + flatFront * -70f, cameraRight * 20f);
@@ -756,7 +753,7 @@ namespace ShadowMapping
                 }
                 else if (gpState.ThumbSticks.Right.Y > 0.4f && gpState.ThumbSticks.Left.Y < -0.4f && jump_fg == 0f)
                 {
-                    turn = num * 0.002f;
+                    turn = deltaTime * 0.002f;
                     flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 26f + flatFront * -40f, -cameraRight * 260f + flatFront * 200f);
                     flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 26f + flatFront * -50f, -cameraRight * 260f + flatFront * 200f);
                     flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -26f + flatFront * -90f, flatFront * -60f);
@@ -764,7 +761,7 @@ namespace ShadowMapping
                 }
                 else if (gpState.ThumbSticks.Right.Y < -0.4f && gpState.ThumbSticks.Left.Y > 0.4f && jump_fg == 0f)
                 {
-                    turn = 0f - num * 0.002f;
+                    turn = -deltaTime * 0.002f;
                     flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 26f + flatFront * -90f, flatFront * -60f);
                     flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * 26f + flatFront * -100f, flatFront * -60f);
                     flashlightParticles.AddParticle(model_pos + new Vector3(0f, 160f, 0f) + cameraRight * -26f + flatFront * -40f, cameraRight * 260f + flatFront * 200f);
@@ -787,7 +784,7 @@ namespace ShadowMapping
             // roll takes 200 ms.
             if (katamukiLR == 1)
             {
-                model_Z_rot -= num * 0.002f;
+                model_Z_rot -= deltaTime * 0.002f;
                 if (model_Z_rot < -0.4f)
                 {
                     model_Z_rot = -0.4f;
@@ -796,7 +793,7 @@ namespace ShadowMapping
             }
             else if (katamukiLR == 2)
             {
-                model_Z_rot += num * 0.002f;
+                model_Z_rot += deltaTime * 0.002f;
                 if (model_Z_rot > 0.4f)
                 {
                     model_Z_rot = 0.4f;
@@ -807,7 +804,7 @@ namespace ShadowMapping
             {
                 if (model_Z_rot > 0f)
                 {
-                    model_Z_rot -= num * 0.002f;
+                    model_Z_rot -= deltaTime * 0.002f;
                     if (model_Z_rot < 0f)
                     {
                         model_Z_rot = 0f;
@@ -815,7 +812,7 @@ namespace ShadowMapping
                 }
                 if (model_Z_rot < 0f)
                 {
-                    model_Z_rot += num * 0.002f;
+                    model_Z_rot += deltaTime * 0.002f;
                     if (model_Z_rot > 0f)
                     {
                         model_Z_rot = 0f;
@@ -825,7 +822,7 @@ namespace ShadowMapping
             // Pitch limits are asymmetric: -0.3 when reversing and 0.15 when driving forward.
             if (katamukiUD == 2)
             {
-                model_X_rot -= num * 0.002f;
+                model_X_rot -= deltaTime * 0.002f;
                 if (model_X_rot < -0.3f)
                 {
                     model_X_rot = -0.3f;
@@ -834,7 +831,7 @@ namespace ShadowMapping
             }
             else if (katamukiUD == 1)
             {
-                model_X_rot += num * 0.002f;
+                model_X_rot += deltaTime * 0.002f;
                 if (model_X_rot > 0.15f)
                 {
                     model_X_rot = 0.15f;
@@ -845,7 +842,7 @@ namespace ShadowMapping
             {
                 if (model_X_rot > 0f)
                 {
-                    model_X_rot -= num * 0.002f;
+                    model_X_rot -= deltaTime * 0.002f;
                     if (model_X_rot < 0f)
                     {
                         model_X_rot = 0f;
@@ -853,7 +850,7 @@ namespace ShadowMapping
                 }
                 if (model_X_rot < 0f)
                 {
-                    model_X_rot += num * 0.002f;
+                    model_X_rot += deltaTime * 0.002f;
                     if (model_X_rot > 0f)
                     {
                         model_X_rot = 0f;
@@ -911,49 +908,49 @@ namespace ShadowMapping
             // ground, which the -0.2 band takes about 435 ms to lose, so a jump lasts about 2 s.
             if (jump_fg != 0f)
             {
-                jump_fg += num;
-                float num22 = 0f;
+                jump_fg += deltaTime;
+                float jump_speed = 0f;
                 if (jump_fg > 0f && jump_fg <= 500f)
                 {
-                    num22 = 0.9f;
+                    jump_speed = 0.9f;
                 }
                 if (jump_fg > 500f && jump_fg <= 750f)
                 {
-                    num22 = 0.4f;
+                    jump_speed = 0.4f;
                 }
                 if (jump_fg > 750f && jump_fg <= 875f)
                 {
-                    num22 = 0.2f;
+                    jump_speed = 0.2f;
                 }
                 if (jump_fg > 875f && jump_fg <= 937f)
                 {
-                    num22 = 0.1f;
+                    jump_speed = 0.1f;
                 }
                 if (jump_fg > 937f && jump_fg <= 967f)
                 {
-                    num22 = 0f;
+                    jump_speed = 0f;
                 }
                 if (jump_fg > 967f && jump_fg <= 1000f)
                 {
-                    num22 = -0.1f;
+                    jump_speed = -0.1f;
                 }
                 if (jump_fg > 1000f && jump_fg <= 1062f)
                 {
-                    num22 = -0.25f;
+                    jump_speed = -0.25f;
                 }
                 if (jump_fg > 1062f && jump_fg <= 1187f)
                 {
-                    num22 = -0.5f;
+                    jump_speed = -0.5f;
                 }
                 if (jump_fg > 1187f && jump_fg <= 1600f)
                 {
-                    num22 = -1f;
+                    jump_speed = -1f;
                 }
                 if (jump_fg > 1600f)
                 {
-                    num22 = -0.2f;
+                    jump_speed = -0.2f;
                 }
-                model_pos.Y += num * num22;
+                model_pos.Y += deltaTime * jump_speed;
                 if (jump_fg < 800f)
                 {
                     explosionParticles.AddParticle(model_pos + new Vector3(0f, 200f, 0f) + flatFront * -90f, new Vector3(0f, -100f, 0f));
@@ -978,35 +975,35 @@ namespace ShadowMapping
             cameraForward.Normalize();
             // The wing point follows pitch. At 0.15 forward it sits 22.8 ahead and 20.7 up. At
             // -0.3 it sits 15.6 ahead and 25.8 up.
-            float num23 = 0f;
-            float num24 = 0f;
+            float hane_ahead = 0f;
+            float hane_drop = 0f;
             if (model_X_rot > 0f)
             {
-                num23 = model_X_rot * 12f;
-                num24 = model_X_rot * 22f;
+                hane_ahead = model_X_rot * 12f;
+                hane_drop = model_X_rot * 22f;
             }
             if (model_X_rot < 0f)
             {
-                num23 = model_X_rot * 18f;
-                num24 = model_X_rot * 6f;
+                hane_ahead = model_X_rot * 18f;
+                hane_drop = model_X_rot * 6f;
             }
-            ziki_hane_pos = model_pos + cameraForward * (21f + num23);
-            ziki_hane_pos.Y += 24f - num24;
+            ziki_hane_pos = model_pos + cameraForward * (21f + hane_ahead);
+            ziki_hane_pos.Y += 24f - hane_drop;
             lightDir = new Vector3(0.3f, 0.5f, 0.3f);
             lightDir.Normalize();
             // Intro view: with ready_screen at 1000 the eye is 100 behind and 370 up, looking 80
             // ahead. The normal view is 250 behind and 550 up, looking 200 ahead.
             if (ready_screen > 0f)
             {
-                Vector3 vector2 = model_pos + cameraForward * (0f - ready_screen * 0.1f);
-                Vector3 vector3 = model_pos + cameraForward * (ready_screen * 0.08f);
-                view = Matrix.CreateLookAt(vector2 + new Vector3(0f, 250f + ready_screen * 0.12f, 0f), vector3 + new Vector3(0f, 0f, 0f), Vector3.Up);
+                Vector3 eye = model_pos + cameraForward * (-ready_screen * 0.1f);
+                Vector3 target = model_pos + cameraForward * (ready_screen * 0.08f);
+                view = Matrix.CreateLookAt(eye + new Vector3(0f, 250f + ready_screen * 0.12f, 0f), target, Vector3.Up);
             }
             else
             {
-                Vector3 vector4 = model_pos + cameraForward * -250f;
-                Vector3 vector5 = model_pos + cameraForward * 200f;
-                view = Matrix.CreateLookAt(vector4 + new Vector3(0f, 550f, 0f), vector5 + new Vector3(0f, 0f, 0f), Vector3.Up);
+                Vector3 eye = model_pos + cameraForward * -250f;
+                Vector3 target = model_pos + cameraForward * 200f;
+                view = Matrix.CreateLookAt(eye + new Vector3(0f, 550f, 0f), target, Vector3.Up);
             }
             // This must follow the view update so that cameraFrustum matches this frame's camera.
             cameraFrustum.Matrix = view * projection;
