@@ -724,27 +724,27 @@ namespace ShadowMapping
                                                 // shot_powerup is at least 20 and sgu is below 2.
                                                 // For example, roll 3 with hp == hpmax and sgu == 2
                                                 // gives 0, 1 or 2.
-                                                int hp_up = random.Next(7);
-                                                if (hp_up == 3
+                                                int atari = random.Next(7);
+                                                if (atari == 3
                                                     && hp == hpmax)
                                                 {
-                                                    hp_up = 5;
+                                                    atari = 5;
                                                 }
-                                                if (hp_up == 5
+                                                if (atari == 5
                                                     && sgu == 2)
                                                 {
-                                                    hp_up = random.Next(3);
+                                                    atari = random.Next(3);
                                                 }
-                                                if (hp_up == 6
+                                                if (atari == 6
                                                     && shot_powerup >= 20
                                                     && sgu < 2)
                                                 {
-                                                    hp_up = 5;
+                                                    atari = 5;
                                                 }
                                                 
                                                 // Rolls 4 and 6 drop nothing; every other value
                                                 // becomes the powerup_syurui of a new item.
-                                                switch (hp_up)
+                                                switch (atari)
                                                 {
                                                     case 4:
                                                     case 6:
@@ -761,7 +761,7 @@ namespace ShadowMapping
                                                                 item_set = true;
 
                                                                 powerup_show[p] = 0.001f;
-                                                                powerup_syurui[p] = hp_up;
+                                                                powerup_syurui[p] = atari;
                                                                 powerup_pos[p] = teki_pos[teki];
                                                                 // A kill below the floor would leave the item under
                                                                 // it, so its height is lifted to 10.

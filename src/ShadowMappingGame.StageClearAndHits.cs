@@ -318,15 +318,15 @@ namespace ShadowMapping
                                                         break;
                                                     default:
                                                         #region アイテム生成
-                                                        bool go2 = false;
+                                                        bool item_set = false;
                                                         // A slot is free when powerup_show is exactly 0. If
                                                         // no slot is free, the drop is lost.
                                                         for (int l = 0; l < powerup_show.Length; l++)
                                                         {
-                                                            if (go2 == false
+                                                            if (item_set == false
                                                                 && powerup_show[l] == 0f)
                                                             {
-                                                                go2 = true;
+                                                                item_set = true;
                                                                 powerup_show[l] = 0.001f;
                                                                 powerup_syurui[l] = atari;
                                                                 powerup_pos[l] = teki_pos[j];
