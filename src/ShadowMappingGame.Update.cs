@@ -328,7 +328,7 @@ namespace ShadowMapping
             if (maker_logo_life != 0f)
             {
                 // When this count-up ends, maker_logo_life returns to 0, which is one of the
-                // conditions that lets the storage selector open on line 30.
+                // conditions that lets the storage selector open at the top of Update.
                 maker_logo_life += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                 if (maker_logo_life > 3000f)
                 {
