@@ -265,25 +265,24 @@ namespace ShadowMapping
                         {
                             if (teki_show[j] && teki_life[j] > 0)
                             {
-                                float distance7 = (float)
-                                Vector3.Distance(storm_pos[i], teki_pos[j]);
+                                float dist = Vector3.Distance(storm_pos[i], teki_pos[j]);
                                 // The hit radius grows with the storm's age at 0.15 per ms,
                                 // reaching 150 at 1000 ms. An enemy inside it loses one life every
                                 // frame.
-                                if (distance7 < storm_life[i] * .15f)
+                                if (dist < storm_life[i] * .15f)
                                 {
                                     se_hit.Play(option_vol * .1f, 0f, 0f);
                                     #region 爆発エフェクト
-                                    bool go = false;
+                                    bool found = false;
                                     // Damage is applied only inside this slot search. If every
                                     // explosion slot is busy, the hit sound still plays but the
                                     // enemy loses no life that frame.
                                     for (int k = 0; k < explosion_show.Length; k++)
                                     {
-                                        if (go == false
+                                        if (found == false
                                             && explosion_show[k] == false)
                                         {
-                                            go = true;
+                                            found = true;
                                             explosion_show[k] = true;
                                             explosion_pos[k] = teki_pos[j];
                                             explosion_pos[k].Y = explosion_pos[k].Y + 60f;
@@ -478,22 +477,21 @@ namespace ShadowMapping
                         #endregion
 
                         #region 当たり判定
-                        float distance6 = (float)
-                        Vector3.Distance(teki_tama_pos[i], model_pos);
+                        float dist = Vector3.Distance(teki_tama_pos[i], model_pos);
                         // Bullets do no harm while a clear screen is up (clear_screen > 0) or
                         // while the ready phase runs (ready_screen nonzero).
-                        if (distance6 < 40 && clear_screen == 0 && ready_screen == 0f)
+                        if (dist < 40 && clear_screen == 0 && ready_screen == 0f)
                         {
-                            bool go = false;
+                            bool found = false;
                             // As with the storm, the hit counts only if a free explosion slot is
                             // found. With none free the bullet flies on and DmgSet is not called.
-                            // go limits this to one explosion and one DmgSet per bullet.
+                            // found limits this to one explosion and one DmgSet per bullet.
                             for (int j = 0; j < explosion_show.Length; j++)
                             {
-                                if (go == false
+                                if (found == false
                                     && explosion_show[j] == false)
                                 {
-                                    go = true;
+                                    found = true;
                                     explosion_show[j] = true;
                                     explosion_pos[j] = model_pos + (flatFront * 20f);
                                     explosion_life[j] = .01f;
